@@ -1,0 +1,26 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Sets the sprite to a random colour every half second.
+/// </summary>
+public class RainbowLerp : MonoBehaviour
+{
+    private SpriteRenderer Rend;
+    private float currentTime;
+
+    private void Awake()
+    {
+        Rend = GetComponent<SpriteRenderer>();
+    }
+    private void Update()
+    {
+        currentTime += Time.deltaTime;
+        if (currentTime >= .5f)
+        {
+            Color rand = new Color(Random.value, Random.value, Random.value);
+            Rend.color = rand;
+            currentTime = 0;
+        }
+    }
+}
