@@ -69,9 +69,8 @@ public class Breach : MonoBehaviour
                 currLerpTime = 0f;
 
                 m_index += 1;
-                // Stops one short of the array length, so the last sprite in breachSprites never
-                // fades.
-                if (m_index == breachSprites.Length -1)
+                // Stops once the last sprite in breachSprites has faded.
+                if (m_index == breachSprites.Length)
                 {
                     Debug.Log("Stop");
                     InFade = false;

@@ -16,29 +16,10 @@ public enum EventID
 public static partial class EventManager
 {
     /// <summary>
-    /// Holds one combined delegate per event id; unsubscribing the last callback leaves null under
-    /// the key rather than removing it.
+    /// The same subscriptions as m_Events, so Raise reaches what SubscribeTo added; the
+    /// three-argument unsubscribe leaves null under the key rather than removing it.
     /// </summary>
-    static Dictionary<EventID, Delegate> eventDictionary = new Dictionary<EventID, Delegate>();
-
-    public static void SubscribeTo<T1>(EventID id, Callback<T1> callback)
-    {
-        if (!eventDictionary.ContainsKey(id))
-        {
-            eventDictionary.Add(id, null);
-        }
-        // Combining with the null stored for a new key gives the callback itself.
-        eventDictionary[id] = (Callback<T1>)eventDictionary[id] + callback;
-    }
-
-    public static void SubscribeTo<T1, T2>(EventID id, Callback<T1, T2> callback)
-    {
-        if (!eventDictionary.ContainsKey(id))
-        {
-            eventDictionary.Add(id, null);
-        }
-        eventDictionary[id] = (Callback<T1, T2>)eventDictionary[id] + callback;
-    }
+    static Dictionary<EventID, Delegate> eventDictionary => m_Events;
 
     public static void SubscribeTo<T1, T2, T3>(EventID id, Callback<T1, T2, T3> callback)
     {
@@ -52,15 +33,6 @@ public static partial class EventManager
     /// <summary>
     /// Throws KeyNotFoundException if nobody ever subscribed to this id.
     /// </summary>
-    public static void UnsubscribeFrom<T1>(EventID id, Callback<T1> callback)
-    {
-        eventDictionary[id] = (Callback<T1>)eventDictionary[id] - callback;
-    }
-    public static void UnsubscribeFrom<T1, T2>(EventID id, Callback<T1, T2> callback)
-    {
-        eventDictionary[id] = (Callback<T1, T2>)eventDictionary[id] - callback;
-    }
-
     public static void UnsubscribeFrom<T1, T2, T3>(EventID id, Callback<T1, T2, T3> callback)
     {
         eventDictionary[id] = (Callback<T1, T2, T3>)eventDictionary[id] - callback;

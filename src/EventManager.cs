@@ -6,13 +6,14 @@ using UnityEngine;
 /// <summary>
 /// Static event bus keyed by EventID; each key holds one delegate of a single signature.
 /// </summary>
-public class EventManager
+public static partial class EventManager
 {
     private static Dictionary<EventID, System.Delegate> m_Events = new Dictionary<EventID, System.Delegate>();
 
     public delegate void Callback();
     public delegate void Callback<T>(T arg);
     public delegate void Callback<T, K>(T arg1, K arg2);
+    public delegate void Callback<T, K, L>(T arg1, K arg2, L arg3);
     #endregion
 
     

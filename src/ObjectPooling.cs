@@ -15,12 +15,12 @@ public class Poolable
 }
 
 /// <summary>
-/// First PoolManager becomes the instance; later copies destroy their whole GameObject.
+/// First ObjectPooling becomes the instance; later copies destroy their whole GameObject.
 /// </summary>
-public class PoolManager : MonoBehaviour
+public class ObjectPooling : MonoBehaviour
 {
     // Setup Object Pool (In a public array you can store the different object to store in the pool)
-    public static PoolManager instance;
+    public static ObjectPooling instance;
     public ObjectToPool[] PoolSetting;
    
     // Creation a list for the GameObject inside the PoolManager
