@@ -219,11 +219,12 @@ public class JobTests
 
         Play.Scene(1);
         Play.Steps(Play.Countdown);
-        output = Play.Steps("2 PS4_Aim_Vertical=1", "1 PS4_Aim_Vertical=1 XBOX_Shoot", "100");
+        output = Play.Steps("2 PS4_Aim_Vertical=1", "1 PS4_Aim_Vertical=1 XBOX_Shoot", "30");
         Assert.DoesNotContain("sound: recover", output);
         output = Play.RunTo(-16);
-        output += Play.Steps("90");
+        output += Play.Steps("30");
         Assert.Contains("sound: recover", output);
+        Assert.DoesNotContain("sound: ground", output);
         Assert.False(Play.Find<NeedleBehaviour>().onFly);
     }
 
@@ -300,22 +301,28 @@ public class JobTests
     }
 
     [Fact]
-    public void Sound_PlayerSoundsCutOffUiSoundsOverlapAndTheMusicSlowsDown()
+    public void Sound_PlayerAndNeedleSoundsCutOffUiSoundsOverlapAndTheMusicSlowsDown()
     {
         Play.Scene(1);
         var sounds = Play.Find<SoundManager>();
-        string output = Play.Steps("1");
-        output = Play.Steps("3000");
-        Assert.Equal(0.95f, Play.Named("BackgroundAudio").GetComponent<AudioSource>().pitch, 3);
+        var music = Play.Named("BackgroundAudio").GetComponent<AudioSource>();
+        Play.Steps("3001");
+        Assert.Equal(0.95f, music.pitch, 3);
 
-        output = Play.Steps("2 PS4_Aim_Vertical=1", "1 PS4_Aim_Vertical=1 XBOX_Shoot", "1 PC_JUMP", "60");
-        Assert.Contains("sound stopped: PlayerAudio", output);
-        sounds.UIPlaySound(sounds.MenuConfirm);
-        output = Play.Steps("click Resume");
+        string output = Play.Steps("2 PS4_Aim_Vertical=1", "1 PS4_Aim_Vertical=1 XBOX_Shoot", "1 PC_JUMP", "60");
+        Assert.Contains("sound: throw\nsound stopped: PlayerAudio\nsound: fall", output);
+        output = Play.Output(() =>
+        {
+            sounds.NeedlePlaySound(sounds.HittedNode);
+            sounds.NeedlePlaySound(sounds.HittedGround);
+            sounds.UIPlaySound(sounds.MenuConfirm);
+            sounds.UIPlaySound(sounds.MenuConfirm);
+        });
+        Assert.Contains("sound stopped: Needle(Clone)", output);
         Assert.DoesNotContain("sound stopped: UIAudio", output);
 
         sounds.StopBackgroundSound();
-        Assert.Null(Play.Named("BackgroundAudio").GetComponent<AudioSource>().clip);
+        Assert.Null(music.clip);
     }
 
     [Fact]

@@ -23,14 +23,16 @@ static class Play
     }
 
     /// <summary>Runs the steps and returns what they printed.</summary>
-    public static string Steps(params string[] lines)
+    public static string Steps(params string[] lines) => Output(() => { foreach (string line in lines) Host.Run(line); });
+
+    public static string Output(Action act)
     {
         TextWriter console = Console.Out;
         var output = new StringWriter();
         Console.SetOut(output);
         try
         {
-            foreach (string line in lines) Host.Run(line);
+            act();
         }
         finally
         {
