@@ -137,7 +137,7 @@ public static class Scenes
         ground.layer = GroundLayer;
         Box(ground, 60, 2, false);
         ground.AddComponent<GroundBhv>();
-        Box(Make("Tower", 12, 4), 1, 8, true).gameObject.AddComponent<TowerBhv>();
+        Box(Make("Tower", 12, 4), 1, 8, false).gameObject.AddComponent<TowerBhv>();
 
         var pool = Make("PoolManager", 0, 0).AddComponent<PoolManager>();
         Set(pool, "ObjectsToPool", new List<ObjectToPool>

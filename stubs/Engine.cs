@@ -13,7 +13,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        public const float FrameTime = 1f / 60f;
+        const float FrameTime = 1f / 60f;
         internal static readonly List<GameObject> objects = new List<GameObject>();
         static readonly Dictionary<int, Action> builders = new Dictionary<int, Action>();
         static readonly List<(MonoBehaviour owner, IEnumerator routine, float resumeAt)> coroutines = new List<(MonoBehaviour, IEnumerator, float)>();
@@ -85,7 +85,6 @@ namespace UnityEngine
             foreach (var pair in map.Where(p => p.Key is Component && !(p.Key is Transform)))
                 CopyFields(pair.Key, pair.Value, map);
             copy.name = original.name + "(Clone)";
-            copy.template = false;
             copy.transform.SetParentKeepLocal(parent);
             copy.transform.localPosition = localPosition;
             loading = wasLoading;
@@ -95,7 +94,7 @@ namespace UnityEngine
 
         static GameObject Copy(GameObject original, Dictionary<Object, Object> map)
         {
-            var copy = new GameObject(original.name) { tag = original.tag, layer = original.layer, active = original.active, template = original.template };
+            var copy = new GameObject(original.name) { tag = original.tag, layer = original.layer, active = original.active };
             map[original] = copy;
             map[original.transform] = copy.transform;
             copy.transform.CopyLocal(original.transform);

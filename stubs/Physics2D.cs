@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine's 2D physics (Rigidbody2D, Collider2D, Physics2D): a plain step
-// with gravity, axis-aligned boxes that stop solid bodies, trigger messages and the circle query.
+// with gravity, axis-aligned boxes, trigger messages and the circle query. A moving body's solid
+// boxes stop against the solid boxes that have no body (the level's ground and walls); two moving
+// bodies pass through each other.
 // Only the members that the game's scripts and the example host use.
 using System;
 using System.Collections.Generic;
@@ -78,10 +80,11 @@ namespace UnityEngine
             a.works && b.works && (a.isTrigger || b.isTrigger) && a.body != b.body
             && (a.body != null && a.body.simulated || b.body != null && b.body.simulated);
 
-        /// <summary>Moves each simulated body by its velocity, stops solid bodies against solid colliders, then sends OnTriggerEnter2D.</summary>
+        /// <summary>Moves each simulated body by its velocity, pushes solid bodies back out of solid colliders, then sends OnTriggerEnter2D.</summary>
         internal static void Step(float dt)
         {
             List<Collider2D> colliders = Colliders();
+            var statics = colliders.Where(c => !c.isTrigger && c.body == null).ToList();
             foreach (Rigidbody2D body in Engine.Live().SelectMany(go => go.components).OfType<Rigidbody2D>().Where(b => b.simulated).ToList())
             {
                 if ((body.constraints & RigidbodyConstraints2D.FreezePosition) != 0)
@@ -90,10 +93,9 @@ namespace UnityEngine
                     continue;
                 }
                 body.velocity += gravity * (body.gravityScale * dt);
-                var solids = colliders.Where(c => !c.isTrigger).ToList();
-                var own = solids.Where(c => c.body == body).ToList();
-                Move(body, new Vector2(body.velocity.x * dt, 0), own, solids);
-                Move(body, new Vector2(0, body.velocity.y * dt), own, solids);
+                var own = colliders.Where(c => !c.isTrigger && c.body == body).ToList();
+                Move(body, new Vector2(body.velocity.x * dt, 0), own, statics);
+                Move(body, new Vector2(0, body.velocity.y * dt), own, statics);
             }
 
             var now = new List<(Collider2D, Collider2D)>();
@@ -117,14 +119,13 @@ namespace UnityEngine
                 Engine.Send(script, "OnTriggerEnter2D", other);
         }
 
-        static void Move(Rigidbody2D body, Vector2 delta, List<Collider2D> own, List<Collider2D> solids)
+        static void Move(Rigidbody2D body, Vector2 delta, List<Collider2D> own, List<Collider2D> statics)
         {
             if (delta.x == 0 && delta.y == 0) return;
-            var before = own.SelectMany(m => solids.Where(s => s.body != body && Overlap(m.bounds, s.bounds)).Select(s => (m, s))).ToList();
             body.transform.position += (Vector3)delta;
             foreach (Collider2D m in own)
             {
-                foreach (Collider2D s in solids.Where(s => s.body != body && !before.Contains((m, s))))
+                foreach (Collider2D s in statics)
                 {
                     Bounds mb = m.bounds, sb = s.bounds;
                     if (!Overlap(mb, sb)) continue;

@@ -202,7 +202,7 @@ public class JobTests
         Assert.False(needle.onFly);
         Assert.False(needle.m_Collider.isTrigger);
         Play.Steps("60");
-        Assert.Equal(0.2f, needle.transform.position.y, 2);
+        Near(new Vector3(11.3f, 0.2f), needle.transform.position);
     }
 
     [Fact]
@@ -219,13 +219,13 @@ public class JobTests
 
         Play.Scene(1);
         Play.Steps(Play.Countdown);
-        output = Play.Steps("2 PS4_Aim_Vertical=1", "1 PS4_Aim_Vertical=1 XBOX_Shoot", "30");
-        Assert.DoesNotContain("sound: recover", output);
-        output = Play.RunTo(-16);
-        output += Play.Steps("30");
+        output = Play.Steps("2 PS4_Aim_Horizontal=0.2 PS4_Aim_Vertical=1", "1 PS4_Aim_Horizontal=0.2 PS4_Aim_Vertical=1 XBOX_Shoot", "30");
+        var thrown = Play.Find<NeedleBehaviour>();
+        Assert.False(thrown.CanPickUp());
+        output += Play.Steps("180");
         Assert.Contains("sound: recover", output);
         Assert.DoesNotContain("sound: ground", output);
-        Assert.False(Play.Find<NeedleBehaviour>().onFly);
+        Assert.False(thrown.onFly);
     }
 
     [Fact]
@@ -244,7 +244,7 @@ public class JobTests
         Assert.True(hanging.enabled);
         Assert.False(hanging.GetComponent<RopeBridge>().enabled);
 
-        output = Play.Steps("150");
+        Play.Steps("180");
         Play.RunTo(Play.Find<NeedleBehaviour>().transform.position.x);
         Play.RunTo(2.45f);
         var sutured = Host.Objects().Select(go => go.GetComponent<RopeBridge>()).First(r => r != null && r.enabled);
