@@ -38,7 +38,7 @@ public static partial class EventManager
 
             for (int i = 0; i < invocationList.Length; i++)
             {
-                if (inHandler == invocationList[i])
+                if (inHandler.Equals(invocationList[i]))
                 {
                     return;
                 }
@@ -65,7 +65,7 @@ public static partial class EventManager
 
             for (int i = 0; i < invocationList.Length; i++)
             {
-                if (inHandler == invocationList[i])
+                if (inHandler.Equals(invocationList[i]))
                 {
                     return;
                 }
@@ -91,7 +91,7 @@ public static partial class EventManager
 
             for (int i = 0; i < invocationList.Length; i++)
             {
-                if (inHandler == invocationList[i])
+                if (inHandler.Equals(invocationList[i]))
                 {
                     return;
                 }

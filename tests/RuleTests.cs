@@ -13,20 +13,22 @@ public class RuleTests
     [Fact]
     public void Events_OneSetOfSubscriptionsServesTriggerRaiseAndExists()
     {
-        var heard = new List<string>();
-        EventManager.Callback<string> handler = s => heard.Add(s);
-        EventManager.SubscribeTo(Free, handler);
-        EventManager.SubscribeTo(Free, handler);
+        // An instance's method group makes a new delegate each time, as the scripts subscribe.
+        EventManager.SubscribeTo<string>(Free, Hear);
+        EventManager.SubscribeTo<string>(Free, Hear);
         Assert.True(EventManager.Exists(Free));
         EventManager.TriggerEvent(Free, "trigger");
         EventManager.Raise(Free, "raise");
         Assert.Equal(new[] { "trigger", "raise" }, heard);
 
-        EventManager.UnsubscribeFrom(Free, handler);
+        EventManager.UnsubscribeFrom<string>(Free, Hear);
         Assert.False(EventManager.Exists(Free));
         EventManager.Raise(Free, "gone");
         Assert.Equal(2, heard.Count);
     }
+
+    readonly List<string> heard = new List<string>();
+    void Hear(string s) => heard.Add(s);
 
     [Fact]
     public void Events_AWrongSignatureDoesNothingAndEveryArityIsReached()
