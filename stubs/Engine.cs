@@ -38,6 +38,7 @@ namespace UnityEngine
 
         /// <summary>The live scene's active objects, in the order they were made.</summary>
         internal static IEnumerable<GameObject> Live() => objects.ToList().Where(go => InScene(go) && go.activeInHierarchy);
+        internal static IEnumerable<T> Live<T>() => Live().SelectMany(go => go.components).OfType<T>();
 
         /// <summary>Sends Awake once and OnEnable or OnDisable where a component of go or its children comes alive or goes.</summary>
         internal static void Refresh(GameObject go)
@@ -187,7 +188,7 @@ namespace UnityEngine
             }
         }
 
-        static List<MonoBehaviour> Behaviours() => Live().SelectMany(go => go.components).OfType<MonoBehaviour>().ToList();
+        static List<MonoBehaviour> Behaviours() => Live<MonoBehaviour>().ToList();
         static bool Runs(MonoBehaviour b) => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy;
     }
 }

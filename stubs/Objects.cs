@@ -28,7 +28,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return Engine.Live().SelectMany(go => go.components).OfType<T>().FirstOrDefault();
+            return Engine.Live<T>().FirstOrDefault();
         }
     }
 

@@ -57,7 +57,7 @@ namespace UnityEngine
 
         internal static void Reset() => touching.Clear();
 
-        static List<Collider2D> Colliders() => Engine.Live().SelectMany(go => go.components).OfType<Collider2D>().Where(c => c.works).ToList();
+        static List<Collider2D> Colliders() => Engine.Live<Collider2D>().Where(c => c.works).ToList();
 
         // Boxes that only touch (within rounding) do not overlap, so a body resting on a solid stays on it.
         const float Skin = 1e-4f;
@@ -85,7 +85,7 @@ namespace UnityEngine
         {
             List<Collider2D> colliders = Colliders();
             var statics = colliders.Where(c => !c.isTrigger && c.body == null).ToList();
-            foreach (Rigidbody2D body in Engine.Live().SelectMany(go => go.components).OfType<Rigidbody2D>().Where(b => b.simulated).ToList())
+            foreach (Rigidbody2D body in Engine.Live<Rigidbody2D>().Where(b => b.simulated).ToList())
             {
                 if ((body.constraints & RigidbodyConstraints2D.FreezePosition) != 0)
                 {
