@@ -17,6 +17,7 @@ public class PickUp : MonoBehaviour
         if (collision.transform.tag == "Needle")
         {
             NeedleBehaviour bhv = collision.transform.gameObject.GetComponent<NeedleBehaviour>();
+            bhv.OnPickUp();
             m_Player.PickUpNeedle(bhv);
         }
     }

@@ -226,6 +226,17 @@ public class JobTests
         Assert.Contains("sound: recover", output);
         Assert.DoesNotContain("sound: ground", output);
         Assert.False(thrown.onFly);
+
+        // Caught by PickUp as it falls from a node: the next throw still rises toward the target.
+        Play.Scene(1);
+        Play.Steps(Play.Countdown);
+        Play.RunTo(0.5f);
+        output = Play.Steps("2 PS4_Aim_Vertical=1", "1 PS4_Aim_Vertical=1 XBOX_Shoot", "60", "121 Horizontal=-1", "15");
+        Assert.Contains("sound: recover", output);
+        Play.Steps("12 Horizontal=1", "5", "2 PS4_Aim_Vertical=1", "1 PS4_Aim_Vertical=1 XBOX_Shoot", "10");
+        thrown = Play.Find<NeedleBehaviour>();
+        Assert.True(thrown.transform.position.y > Position("SpawnPoint").y + 1);
+        Assert.True(thrown.Rb.velocity.y > 0);
     }
 
     [Fact]
