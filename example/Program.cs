@@ -67,6 +67,8 @@ public static class Host
         foreach (GameObject go in Objects())
         {
             var shows = new List<string>();
+            if (go.transform.localScale.x < 0) shows.Add("flipped");
+            if (go.transform.rotation.z != 0) shows.Add($"angle={go.transform.rotation.z:0.#}");
             if (go.GetComponent<SpriteRenderer>() is SpriteRenderer sprite) shows.Add($"sprite={sprite.sprite?.name} {sprite.color}");
             if (go.GetComponent<Image>() is Image image) shows.Add($"image {image.color}");
             if (go.GetComponent<Text>() is Text text) shows.Add($"text=\"{text.text}\"");

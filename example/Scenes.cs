@@ -137,7 +137,9 @@ public static class Scenes
         ground.layer = GroundLayer;
         Box(ground, 60, 2, false);
         ground.AddComponent<GroundBhv>();
-        Box(Make("Tower", 12, 4), 1, 8, false).gameObject.AddComponent<TowerBhv>();
+        // Towers on both sides, higher than any throw goes, even from the top of a jump.
+        Box(Make("Tower", 12, 15), 1, 30, false).gameObject.AddComponent<TowerBhv>();
+        Box(Make("LeftTower", -18, 15), 1, 30, false).gameObject.AddComponent<TowerBhv>();
 
         var pool = Make("PoolManager", 0, 0).AddComponent<PoolManager>();
         Set(pool, "ObjectsToPool", new List<ObjectToPool>
