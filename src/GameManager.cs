@@ -154,6 +154,8 @@ public class GameManager : MonoBehaviour
                     if(Timer(7))
                     {
                         EventManager.TriggerEvent(EventID.OnEndGame, true);
+                        // The win is raised once; EndGame then waits for nothing more.
+                        DecreaseTime = true;
                     }
 
                 }

@@ -119,7 +119,8 @@ public enum RopeStatus
                     // Until FixedUpdate syncs currentSegmentLenght, a second step in the same
                     // physics frame counts the earlier removal again.
                     int newSegValue = currentSegmentLenght - segmentLength;
-                    for (int i = 0; i < newSegValue; i++)
+                    // A rope sutured down to no segments keeps its last one, pinned to the end point.
+                    for (int i = 0; i < newSegValue && segmentLength > 0; i++)
                     {
                         ropeSegments.RemoveAt(segmentLength - 1);
                     }
@@ -246,12 +247,12 @@ public enum RopeStatus
 
         /// <summary>
         /// Splits the slack above MinLenghtClamp into ten steps; 60 segments with a minimum of 10
-        /// shrink by 5. If the slack is under 10, the step is 0 and the rope never reaches Stop.
+        /// shrink by 5. If the slack is under 10, the step is 1.
         /// </summary>
         public void Suture()
         {
             Status = RopeStatus.Suture;
-            fixValue = (segmentLength - MinLenghtClamp) / 10;
+            fixValue = Mathf.Max(1, (segmentLength - MinLenghtClamp) / 10);
             Debug.Log("Suture");
         }
         public void Shoot()

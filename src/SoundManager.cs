@@ -193,7 +193,7 @@ public class SoundManager : MonoBehaviour
     }
     public void StopAllSounds()
     {
-        m_backgroundAudioSource.Stop();
+        StopBackgroundSound();
         m_playerAudioSource.Stop();
 
     }

@@ -66,6 +66,7 @@ namespace UnityEngine
         public static float Abs(float f) => System.Math.Abs(f);
         public static int RoundToInt(float f) => (int)System.Math.Round(f);
         public static int FloorToInt(float f) => (int)System.Math.Floor(f);
+        public static int Max(int a, int b) => System.Math.Max(a, b);
         public static int Clamp(int value, int min, int max) => System.Math.Clamp(value, min, max);
         public static float Clamp01(float value) => System.Math.Clamp(value, 0f, 1f);
     }

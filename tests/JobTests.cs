@@ -267,6 +267,16 @@ public class JobTests
         Play.Steps("300");
         Assert.Equal(4, sutured.GetComponent<LineRenderer>().positionCount);
         Assert.False(sutured.enabled);
+
+        // Sutured down to no segments at all, a rope stops without an error.
+        Play.Scene(1);
+        Play.Steps(Play.Countdown);
+        var held = Host.Objects().Select(go => go.GetComponent<RopeBridge>()).First(r => r != null && r.enabled);
+        held.MinLenghtClamp = 0;
+        output = Play.Output(held.Suture) + Play.Steps("200");
+        Assert.DoesNotContain("error", output);
+        Assert.Equal(0, held.GetComponent<LineRenderer>().positionCount);
+        Assert.False(held.enabled);
     }
 
     [Fact]
@@ -332,6 +342,9 @@ public class JobTests
         Assert.Contains("sound stopped: Needle(Clone)", output);
         Assert.DoesNotContain("sound stopped: UIAudio", output);
 
+        sounds.StopAllSounds();
+        sounds.PlayBackgroundSound(sounds.BackgroundAudioClips);
+        Assert.True(music.isPlaying);
         sounds.StopBackgroundSound();
         Assert.Null(music.clip);
     }
