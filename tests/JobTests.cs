@@ -271,7 +271,7 @@ public class JobTests
         // Sutured down to no segments at all, a rope stops without an error.
         Play.Scene(1);
         Play.Steps(Play.Countdown);
-        var held = Host.Objects().Select(go => go.GetComponent<RopeBridge>()).First(r => r != null && r.enabled);
+        var held = Play.Find<RopeBridge>();
         held.MinLenghtClamp = 0;
         output = Play.Output(held.Suture) + Play.Steps("200");
         Assert.DoesNotContain("error", output);
