@@ -15,27 +15,22 @@ public enum EventID
 
 public static partial class EventManager
 {
-    /// <summary>
-    /// The same subscriptions as m_Events, so Raise reaches what SubscribeTo added; the
-    /// three-argument unsubscribe leaves null under the key rather than removing it.
-    /// </summary>
-    static Dictionary<EventID, Delegate> eventDictionary => m_Events;
-
     public static void SubscribeTo<T1, T2, T3>(EventID id, Callback<T1, T2, T3> callback)
     {
-        if (!eventDictionary.ContainsKey(id))
+        if (!m_Events.ContainsKey(id))
         {
-            eventDictionary.Add(id, null);
+            m_Events.Add(id, null);
         }
-        eventDictionary[id] = (Callback<T1, T2, T3>)eventDictionary[id] + callback;
+        m_Events[id] = (Callback<T1, T2, T3>)m_Events[id] + callback;
     }
 
     /// <summary>
-    /// Throws KeyNotFoundException if nobody ever subscribed to this id.
+    /// Throws KeyNotFoundException if nobody ever subscribed to this id; removing the last callback
+    /// leaves null under the key rather than removing it.
     /// </summary>
     public static void UnsubscribeFrom<T1, T2, T3>(EventID id, Callback<T1, T2, T3> callback)
     {
-        eventDictionary[id] = (Callback<T1, T2, T3>)eventDictionary[id] - callback;
+        m_Events[id] = (Callback<T1, T2, T3>)m_Events[id] - callback;
     }
 
     /// <summary>
@@ -45,7 +40,7 @@ public static partial class EventManager
     {
         Delegate d;
 
-        bool found = eventDictionary.TryGetValue(EventID.OnEnableDisablePlayer, out d);
+        bool found = m_Events.TryGetValue(EventID.OnEnableDisablePlayer, out d);
         if (found)
         {
             Callback callback = (Callback)d;
@@ -61,7 +56,7 @@ public static partial class EventManager
     {
         Delegate d;
 
-        bool found = eventDictionary.TryGetValue(id, out d);
+        bool found = m_Events.TryGetValue(id, out d);
         if (found)
         {
             // Throws InvalidCastException if the id was subscribed with other parameter types.
@@ -80,7 +75,7 @@ public static partial class EventManager
     {
         Delegate d;
 
-        bool found = eventDictionary.TryGetValue(id, out d);
+        bool found = m_Events.TryGetValue(id, out d);
         if (found)
         {
             Callback<T1, T2> callback = (Callback<T1, T2>)d;
@@ -96,7 +91,7 @@ public static partial class EventManager
     {
         Delegate d;
 
-        bool found = eventDictionary.TryGetValue(id, out d);
+        bool found = m_Events.TryGetValue(id, out d);
         if (found)
         {
             Callback<T1, T2, T3> callback = (Callback<T1, T2, T3>)d;
