@@ -14,7 +14,7 @@ public class InputManager : MonoBehaviour
     private ControllerDetected m_CurrentController;
 
     
-    private string[] m_TypeOfControllerDetected;
+    private string[] m_JoystickNames;
 
 
     private float m_TimerToIncreaseToDetectController = 0f;
@@ -48,17 +48,17 @@ public class InputManager : MonoBehaviour
 
     private ControllerDetected DetectControllerType()
     {
-        m_TypeOfControllerDetected = Input.GetJoystickNames();
+        m_JoystickNames = Input.GetJoystickNames();
         // The first joystick whose name length matches decides the type; empty slots fall through
         // to PC.
-        for (int i = 0; i < m_TypeOfControllerDetected.Length; i++)
+        for (int i = 0; i < m_JoystickNames.Length; i++)
         {
             // Identification goes only by name length: 19 characters maps to PS4, 33 to XBOX.
-            if (m_TypeOfControllerDetected[i].Length == 19)  //n carattere di un powA4 e di un XBOX
+            if (m_JoystickNames[i].Length == 19)  //n carattere di un powA4 e di un XBOX
             {
                 return ControllerDetected.PS4;
             }
-            else if(m_TypeOfControllerDetected[i].Length == 33)
+            else if(m_JoystickNames[i].Length == 33)
             {
                 return ControllerDetected.XBOX;
             }

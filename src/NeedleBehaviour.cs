@@ -88,18 +88,18 @@ public class NeedleBehaviour : MonoBehaviour
         if (firstRope == true)
         {
             firstRope = false;
-            Rope newnewRopeComp = m_rope.gameObject.AddComponent<Rope>();
+            Rope hangingRope = m_rope.gameObject.AddComponent<Rope>();
             // Kept disabled until StartPos and segmentLength are set, so its Start does not build
             // segments from default values.
-            newnewRopeComp.enabled = false;
+            hangingRope.enabled = false;
             m_rope.EndPoint.transform.parent = null;
             RopeBridge newComRope = SetNewRope();
             newComRope.StartPoint.transform.position = m_rope.EndPoint.transform.position;
             m_rope.enabled = false;
-            newnewRopeComp.StartPos = m_rope.EndPoint.position;
-            newnewRopeComp.transform.position = newnewRopeComp.StartPos;
-            newnewRopeComp.segmentLength = m_rope.segmentLength;
-            newnewRopeComp.enabled = true;
+            hangingRope.StartPos = m_rope.EndPoint.position;
+            hangingRope.transform.position = hangingRope.StartPos;
+            hangingRope.segmentLength = m_rope.segmentLength;
+            hangingRope.enabled = true;
             m_rope = newComRope;
         }
         else

@@ -77,8 +77,7 @@ public class Player : MonoBehaviour
     void Start()
     {
 
-        NeedleBehaviour newNeecdlePrefab = Instantiate(NeeldePrefab, SpawnPoint).GetComponent<NeedleBehaviour>();
-        needle = newNeecdlePrefab;
+        needle = Instantiate(NeeldePrefab, SpawnPoint).GetComponent<NeedleBehaviour>();
         needle.FirstRope(NeedleAnchor);
         needle.transform.SetParent(this.transform);
         // Ground check radius is the collider's half width plus 5 percent; a half width of 0.5
@@ -206,10 +205,7 @@ public class Player : MonoBehaviour
     {
         if (Input.GetButtonDown("XBOX_Shoot"))
         {
-            // These aim values are read but not used; the direction comes from the target
-            // transform.
-            float h = Input.GetAxis("PS4_Aim_Horizontal");
-            float v = Input.GetAxis("PS4_Aim_Vertical");
+            // The direction comes from the target transform, which Crossair places from the aim axes.
             if (needle != null)
             {
                 Vector2 dir = target.position - SpawnPoint.position;

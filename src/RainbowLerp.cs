@@ -18,8 +18,7 @@ public class RainbowLerp : MonoBehaviour
         currentTime += Time.deltaTime;
         if (currentTime >= .5f)
         {
-            Color rand = new Color(Random.value, Random.value, Random.value);
-            Rend.color = rand;
+            Rend.color = new Color(Random.value, Random.value, Random.value);
             currentTime = 0;
         }
     }

@@ -113,9 +113,8 @@ public class Rope : MonoBehaviour
 
     private void DrawRope()
     {
-        float lineWidth = this.lineWidth;
-        lineRenderer.startWidth = lineWidth;
-        lineRenderer.endWidth = lineWidth;
+        lineRenderer.startWidth = this.lineWidth;
+        lineRenderer.endWidth = this.lineWidth;
 
         Vector3[] ropePositions = new Vector3[this.segmentLength];
         for (int i = 0; i < this.segmentLength; i++)

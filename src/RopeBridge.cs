@@ -232,9 +232,8 @@ public enum RopeStatus
 
         private void DrawRope()
         {
-            float lineWidth = this.lineWidth;
-            lineRenderer.startWidth = lineWidth;
-            lineRenderer.endWidth = lineWidth;
+            lineRenderer.startWidth = this.lineWidth;
+            lineRenderer.endWidth = this.lineWidth;
 
             Vector3[] ropePositions = new Vector3[this.segmentLength];
             for (int i = 0; i < this.segmentLength; i++)
