@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The rules that the jobs rest on: events, pools, controller detection, the rift's count and the rope's length.</summary>
+/// <summary>The rules that the game rests on: events, pools, controller detection, the rift's count and the rope's length.</summary>
 public class RuleTests
 {
     const EventID Free = EventID.OnEnableDisablePlayer;

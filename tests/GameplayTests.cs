@@ -6,8 +6,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>One test a job of shared/JOBS.md, played through the example's scenes.</summary>
-public class JobTests
+/// <summary>One test for each part of the game, played through the example's scenes.</summary>
+public class GameplayTests
 {
     static string Text(string name) => Play.Named(name).GetComponent<Text>().text;
     static Vector3 Position(string name) => Play.Named(name).transform.position;
