@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 
 /// <summary>
 /// The values are dictionary keys; each id must always be used with the same callback signature or
